@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlServerCe;
 using System.Data.SqlClient;
 using System.Windows.Forms;
-using AllaVo.WserviceUpdate;
 using System.IO;
 using System.Reflection;
 
@@ -69,7 +68,7 @@ namespace AllaVo
         internal static string getApplicationDir()
         {
             string f1;
-            f1 = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
+            f1 = System.IO.Path.GetDirectoryName(new Uri(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
             return f1;
         }
 

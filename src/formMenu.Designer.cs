@@ -102,6 +102,7 @@ namespace AllaVo
             // 
             this.butObras.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
+            this.butObras.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.butObras.Location = new System.Drawing.Point(3, 150);
             this.butObras.Name = "butObras";
             this.butObras.Size = new System.Drawing.Size(234, 19);
@@ -137,6 +138,7 @@ namespace AllaVo
             // 
             this.butRecolhaInventario.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
+            this.butRecolhaInventario.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.butRecolhaInventario.Location = new System.Drawing.Point(3, 170);
             this.butRecolhaInventario.Name = "butRecolhaInventario";
             this.butRecolhaInventario.Size = new System.Drawing.Size(234, 19);
@@ -148,6 +150,7 @@ namespace AllaVo
             // 
             this.butTransArmazens.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
+            this.butTransArmazens.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.butTransArmazens.Location = new System.Drawing.Point(3, 190);
             this.butTransArmazens.Name = "butTransArmazens";
             this.butTransArmazens.Size = new System.Drawing.Size(234, 19);

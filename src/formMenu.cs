@@ -48,7 +48,7 @@ namespace AllaVo
 
             String qualcodeBase = Assembly.GetExecutingAssembly().GetName().CodeBase;
 
-            FileInfo fInfo = new FileInfo(qualcodeBase);
+            FileInfo fInfo = new FileInfo(new Uri(qualcodeBase).LocalPath);
 
             MainMod.EXEDate = fInfo.CreationTime;
 
@@ -69,7 +69,10 @@ namespace AllaVo
 
                 if (!MainMod.existeconfig)
                 {
-                    Application.Exit();
+                    // Under Mono the program can't end while this form is still being shown, so
+                    // the exit waits for the menu's message loop.
+                    BeginInvoke(new MethodInvoker(Application.Exit));
+                    return;
                 }
 
             }
@@ -581,7 +584,7 @@ namespace AllaVo
         {
             MEMORYSTATUS ms = new MEMORYSTATUS();
             GlobalMemoryStatus(ref ms);
-            return (ms.dwAvailPhys / 1024).ToString();
+            return (ms.dwAvailPhys / 1024 / 1024).ToString();
         }
 
         private void menuItem1_Click(object sender, EventArgs e)
