@@ -4,7 +4,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -125,6 +128,39 @@ namespace AllaVo.Tests
             for (int i = 0; i < valores.Length; i++)
                 cmd.Parameters.Add(new SqlCeParameter("@p" + i, valores[i]));
             return cmd;
+        }
+    }
+
+    /// <summary>
+    /// A stand-in server of stubs/ (built beside the tests) run with mono on a free port of
+    /// 127.0.0.1, ready once it has printed its first line; stopped on Dispose.
+    /// </summary>
+    sealed class Servico : IDisposable
+    {
+        public readonly int Porta;
+        readonly Process processo;
+
+        public Servico(string exe, params string[] args)
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            Porta = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + Path.Combine(MainMod.getApplicationDir(), exe) + "\" " + Porta + " \"" + string.Join("\" \"", args) + "\"");
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            processo = Process.Start(psi);
+            if (processo.StandardOutput.ReadLine() == null)
+                throw new InvalidOperationException(exe + " did not start");
+            processo.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
+        }
+
+        public void Dispose()
+        {
+            if (!processo.HasExited)
+                processo.Kill();
+            processo.WaitForExit();
+            processo.Dispose();
         }
     }
 
