@@ -198,7 +198,10 @@ namespace AllaVo.Tests
                 if (texto != null)
                 {
                     Mensagens.Add((string)texto.GetValue(f));
-                    f.DialogResult = respostas.Count > 0 ? respostas.Dequeue() : DialogResult.OK;
+                    DialogResult r = respostas.Count > 0 ? respostas.Dequeue() : DialogResult.OK;
+                    foreach (Button b in (Button[])f.GetType().GetField("buttons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f))
+                        if (b != null && b.DialogResult == r)
+                            b.PerformClick();
                 }
                 else if (Formulario != null)
                 {

@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -19,7 +22,9 @@ namespace AllaVo.Tests
 
                 Assert.True(File.Exists(Path.Combine(MainMod.getApplicationDir(), "AllaVoConfig.sdf")));
                 Assert.True(File.Exists(Path.Combine(pasta, "WRM_SRV_EMPRESA.sdf")));
-                Assert.StartsWith("SRV EMPRESA\n01 \n", Ambiente.Campo<Label>(menu, "lblInformacao").Text);
+                string[] info = Ambiente.Campo<Label>(menu, "lblInformacao").Text.Split('\n');
+                Assert.Equal(new[] { "SRV EMPRESA", "01 " }, info.Take(2));
+                Assert.True(int.Parse(info.Last()) > 0);
                 Assert.Empty(d.Mensagens);
             }
         }
@@ -42,6 +47,98 @@ namespace AllaVo.Tests
                     Assert.False(menu.Visible);
                 }
             });
+        }
+
+        [Fact]
+        public void EquipamentoNaoRegistadoNaoAbreOsTrabalhos()
+        {
+            Ambiente.NovaEmpresa();
+            Assert.False(MainMod.CheckAE(true));
+            using (Dialogos d = new Dialogos())
+            using (formMenu menu = new formMenu())
+            {
+                List<Form> abertos = new List<Form>();
+                d.Formulario = abertos.Add;
+                menu.Show();
+                foreach (string botao in new[] { "butImportar_Click", "butExportar_Click", "butObras_Click", "butRecolhaInventario_Click", "butTransArmazens_Click" })
+                    Ambiente.Invoca(menu, botao);
+
+                Assert.Equal(5, d.Mensagens.Count(m => m == "Este equipamento não está registado!\nEfectue o registo para que possa trabalhar normalmente!"));
+                Assert.Empty(abertos);
+            }
+        }
+
+        static string Painel(formMenu menu)
+        {
+            return Ambiente.Campo<Label>(menu, "lblInformacao").Text;
+        }
+
+        static List<MenuItem> Empresas(formMenu menu)
+        {
+            Ambiente.Invoca(menu, "menuOpcoes_Popup");
+            return Ambiente.Campo<MenuItem>(menu, "menuOpcoes").MenuItems.Cast<MenuItem>().Where(m => char.IsDigit(m.Text[0])).ToList();
+        }
+
+        [Fact]
+        public void CriarEditarEMudarDeEmpresa()
+        {
+            string pasta = Ambiente.NovaEmpresa("SRV", "UM", "01");
+            using (Dialogos d = new Dialogos())
+            using (formMenu menu = new formMenu())
+            {
+                menu.Show();
+                d.Formulario = f => Ambiente.PreencheConfigura(f, "SRV", "DOIS", "02", "", "", pasta);
+                Ambiente.Invoca(menu, "menuCriarEmpresa_Click");
+                Assert.StartsWith("SRV DOIS\n02 ", Painel(menu));
+                Assert.True(File.Exists(Path.Combine(pasta, "WRM_SRV_DOIS.sdf")));
+
+                List<MenuItem> itens = Empresas(menu);
+                Assert.Equal(new[] { "1.SRV DOIS", "2.SRV UM" }, itens.Select(m => m.Text));
+                Assert.True(itens[0].Checked);
+
+                Ambiente.Invoca(menu, "m_Click", itens[1], EventArgs.Empty);
+                Assert.StartsWith("SRV UM\n01 ", Painel(menu));
+
+                d.Formulario = f =>
+                {
+                    Ambiente.Campo<TextBox>(f, "txtVendedor").Text = "07";
+                    Ambiente.Invoca(f, "menuGravar_Click");
+                };
+                Ambiente.Invoca(menu, "butConfigura_Click");
+                Assert.StartsWith("SRV UM\n07 ", Painel(menu));
+                Assert.Equal("07", MainMod.Vendedor);
+                Assert.Equal(2, Empresas(menu).Count);
+                Assert.Empty(d.Mensagens);
+            }
+        }
+
+        [Fact]
+        public void EliminarEmpresaApagaOFicheiroSoComDuplaConfirmacao()
+        {
+            string pasta = Ambiente.NovaEmpresa("SRV", "UM", "01");
+            Ambiente.CriaEmpresa("SRV", "DOIS", "02", "", "", pasta);
+            using (formMenu menu = new formMenu())
+            {
+                menu.Show();
+                using (Dialogos d = new Dialogos(DialogResult.Yes, DialogResult.No))
+                {
+                    Ambiente.Invoca(menu, "menuEliminarEmpresa_Click");
+                    Console.WriteLine("MSG: " + string.Join(" | ", d.Mensagens));
+                }
+                Assert.True(File.Exists(Path.Combine(pasta, "WRM_SRV_DOIS.sdf")));
+                Assert.Equal(new[] { "1.SRV UM" }, Empresas(menu).Select(m => m.Text));
+                Assert.StartsWith("SRV UM\n01 ", Painel(menu));
+
+                using (Dialogos d = new Dialogos(DialogResult.Yes, DialogResult.Yes, DialogResult.OK, DialogResult.Yes))
+                {
+                    d.Formulario = f => Ambiente.PreencheConfigura(f, "SRV", "TRES", "03", "", "", pasta);
+                    Ambiente.Invoca(menu, "menuEliminarEmpresa_Click");
+                    Assert.Equal(4, d.Mensagens.Count);
+                }
+                Assert.False(File.Exists(Path.Combine(pasta, "WRM_SRV_UM.sdf")));
+                Assert.Equal(new[] { "1.SRV TRES" }, Empresas(menu).Select(m => m.Text));
+                Assert.StartsWith("SRV TRES\n03 ", Painel(menu));
+            }
         }
     }
 }
