@@ -228,7 +228,7 @@ namespace AllaVo
             Object resultado = sqlcmd.ExecuteScalar();
             if (resultado.ToString().Length > 0)
             {
-                double soma = MainMod.SQLToCurr(resultado.ToString());
+                double soma = MainMod.SQLToCurr(Convert.ToString(resultado, System.Globalization.CultureInfo.InvariantCulture));
                 m_saldo -= soma;
             }
 

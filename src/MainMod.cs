@@ -225,6 +225,40 @@ namespace AllaVo
 
 
 
+            #region Clientes
+
+            sqlce.CreateTable("Clientes", true);
+            sqlce.AddField("Clientes", "Codigo", "nchar(10) null", true);
+            sqlce.AddField("Clientes", "Descricao", "nchar(50) null", true);
+            sqlce.AddField("Clientes", "Deferencia", "nchar(50) null", true);
+            sqlce.AddField("Clientes", "Morada", "nchar(50) null", true);
+            sqlce.AddField("Clientes", "Localidade", "nchar(30) null", true);
+            sqlce.AddField("Clientes", "CodigoPostal", "nchar(30) null", true);
+            sqlce.AddField("Clientes", "Contribuinte", "nchar(9) null", true);
+            sqlce.AddField("Clientes", "Situacao", "nchar(1) null", true);
+            sqlce.AddField("Clientes", "Telefone", "nchar(20) null", true);
+            sqlce.AddField("Clientes", "Telemovel", "nchar(20) null", true);
+            sqlce.AddField("Clientes", "Fax", "nchar(20) null", true);
+            sqlce.AddField("Clientes", "Email", "nchar(50) null", true);
+            sqlce.AddField("Clientes", "Precario", "nchar(1) null", true);
+            sqlce.AddField("Clientes", "LimiteCredito", "money null", true);
+            sqlce.AddField("Clientes", "Desconto1", "money null", true);
+            sqlce.AddField("Clientes", "Desconto2", "money null", true);
+            sqlce.AddField("Clientes", "Desconto3", "money null", true);
+            sqlce.AddField("Clientes", "Saldo", "money null", true);
+            sqlce.CreateIndex("Clientes1", "Clientes", "Codigo", false, true);
+            sqlce.CreateIndex("Clientes2", "Clientes", "Descricao", false, true);
+
+            sqlce.CreateTable("Recibos", true);
+            sqlce.AddField("Recibos", "Cliente", "nchar(10) null", true);
+            sqlce.AddField("Recibos", "Valor", "money null", true);
+            sqlce.CreateIndex("Recibos1", "Recibos", "Cliente", false, true);
+
+            sqlce.CreateTable("MovCliente", true);
+            sqlce.AddField("MovCliente", "Cliente", "nchar(10) null", true);
+            sqlce.CreateIndex("MovCliente1", "MovCliente", "Cliente", false, true);
+            #endregion
+
             #region Obras
 
             sqlce.CreateTable("Obras", true);

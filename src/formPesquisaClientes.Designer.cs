@@ -85,6 +85,7 @@ namespace AllaVo
             // 
             this.tabPesq.Controls.Add(this.tabCodigo);
             this.tabPesq.Controls.Add(this.tabDescricao);
+            this.tabPesq.Dock = System.Windows.Forms.DockStyle.Top;
             this.tabPesq.Location = new System.Drawing.Point(0, 0);
             this.tabPesq.Name = "tabPesq";
             this.tabPesq.SelectedIndex = 0;
@@ -142,6 +143,7 @@ namespace AllaVo
             // butPesquisar
             // 
             this.butPesquisar.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.butPesquisar.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.butPesquisar.Location = new System.Drawing.Point(167, 19);
             this.butPesquisar.Name = "butPesquisar";
             this.butPesquisar.Size = new System.Drawing.Size(70, 21);
