@@ -257,6 +257,7 @@ namespace AllaVo
             // 
             // edatData
             // 
+            this.edatData.Font = new System.Drawing.Font("Tahoma", 8F, System.Drawing.FontStyle.Regular);
             this.edatData.Location = new System.Drawing.Point(3, 1);
             // Only a single day can be selected, so SelectionStart is the chosen date everywhere
             // it is read.
