@@ -887,6 +887,7 @@ namespace AllaVo
                         cmdPDA.Parameters.Add("@ultimaimportacao", System.Data.SqlDbType.NChar, 30).Value = agora.ToString();
                         cmdPDA.Parameters.Add("@ultimaimportacaoECN", System.Data.SqlDbType.DateTime).Value = ultimadatahora;
                         cmdPDA.ExecuteNonQuery();
+                        MainMod.UltimaImportacaoECN = ultimadatahora;
                         dbCache.Close();
                         dbCache.Dispose();
                         SqlCeCommand cmddel = new SqlCeCommand();
