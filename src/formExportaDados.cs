@@ -252,6 +252,7 @@ namespace AllaVo
             this.Name = "formExportaDados";
             this.Text = "Enviar Movimentos";
             this.Activated += new System.EventHandler(this.formExportaEncomendas_Activated);
+            this.Shown += new System.EventHandler(this.formExportaEncomendas_Activated);
             this.Load += new System.EventHandler(this.formExportaDados_Load);
             this.panel1.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -978,8 +979,8 @@ namespace AllaVo
             return strValue.Trim() + retorno;
         }
         /// <summary>
-        /// The reachability checks run once, on the first activation only. The vez flag stops them
-        /// from repeating each time the form regains focus.
+        /// The reachability checks run once, when the form is first shown or activated. The vez flag
+        /// stops them from repeating each time the form regains focus.
         /// </summary>
         private void formExportaEncomendas_Activated(object sender, System.EventArgs e)
         {

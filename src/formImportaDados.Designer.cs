@@ -223,6 +223,7 @@ namespace AllaVo
             this.Name = "formImportaDados";
             this.Text = "Importação de Dados";
             this.Activated += new System.EventHandler(this.formImportaDados_Activated);
+            this.Shown += new System.EventHandler(this.formImportaDados_Activated);
             this.Load += new System.EventHandler(this.formImportaDados_Load);
             this.panel1.ResumeLayout(false);
             this.ResumeLayout(false);
