@@ -77,6 +77,9 @@ namespace AllaVo.Tests
             t.SetApartmentState(ApartmentState.STA);
             t.Start();
             t.Join();
+            // Mono may leave the body's quit message in this thread's queue, where it would end
+            // the next modal dialog at once; it is taken off here.
+            Application.DoEvents();
             if (erro != null)
                 throw new Exception(erro.Message, erro);
         }
