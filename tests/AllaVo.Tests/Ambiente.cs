@@ -177,7 +177,7 @@ namespace AllaVo.Tests
         public Action<Form> Formulario;
         readonly Queue<DialogResult> respostas;
         readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-        readonly HashSet<Form> vistos = new HashSet<Form>();
+        readonly Dictionary<Form, DialogResult> vistos = new Dictionary<Form, DialogResult>();
 
         public Dialogos(params DialogResult[] respostas)
         {
@@ -187,6 +187,10 @@ namespace AllaVo.Tests
             timer.Start();
         }
 
+        /// <summary>
+        /// A message box is answered again at each tick until it closes: Mono may clear an answer
+        /// given while the box is still being shown.
+        /// </summary>
         void Responde(object sender, EventArgs e)
         {
             List<Form> abertos = new List<Form>();
@@ -194,21 +198,23 @@ namespace AllaVo.Tests
                 abertos.Add(f);
             foreach (Form f in abertos)
             {
-                if (!f.Modal || vistos.Contains(f))
+                if (!f.Modal || !f.Visible)
                     continue;
-                vistos.Add(f);
                 FieldInfo texto = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                 if (texto != null)
                 {
-                    Mensagens.Add((string)texto.GetValue(f));
-                    DialogResult r = respostas.Count > 0 ? respostas.Dequeue() : DialogResult.OK;
-                    foreach (Button b in (Button[])f.GetType().GetField("buttons", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(f))
-                        if (b != null && b.DialogResult == r)
-                            b.PerformClick();
+                    if (!vistos.ContainsKey(f))
+                    {
+                        Mensagens.Add((string)texto.GetValue(f));
+                        vistos[f] = respostas.Count > 0 ? respostas.Dequeue() : DialogResult.OK;
+                    }
+                    f.DialogResult = vistos[f];
                 }
-                else if (Formulario != null)
+                else if (!vistos.ContainsKey(f))
                 {
-                    Formulario(f);
+                    vistos[f] = DialogResult.None;
+                    if (Formulario != null)
+                        Formulario(f);
                 }
             }
         }
