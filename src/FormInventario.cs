@@ -405,6 +405,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formInventario";
             this.Text = "Inventário";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Load += new System.EventHandler(this.formInventario_Load);
             this.tabControl1.ResumeLayout(false);
             this.tabPage1.ResumeLayout(false);

@@ -251,6 +251,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formExportaDados";
             this.Text = "Enviar Movimentos";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Activated += new System.EventHandler(this.formExportaEncomendas_Activated);
             this.Shown += new System.EventHandler(this.formExportaEncomendas_Activated);
             this.Load += new System.EventHandler(this.formExportaDados_Load);

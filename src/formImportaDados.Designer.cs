@@ -222,6 +222,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formImportaDados";
             this.Text = "Importação de Dados";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Activated += new System.EventHandler(this.formImportaDados_Activated);
             this.Shown += new System.EventHandler(this.formImportaDados_Activated);
             this.Load += new System.EventHandler(this.formImportaDados_Load);

@@ -91,6 +91,7 @@ namespace AllaVo
                this.MinimizeBox = false;
                this.Name = "formObras";
                this.Text = "Obras";
+               this.ClientSize = new System.Drawing.Size(240, 268);
                this.Load += new System.EventHandler(this.formObras_Load);
                this.ResumeLayout(false);
 

@@ -356,6 +356,7 @@ namespace AllaVo
 			this.MinimizeBox = false;
 			this.Name = "formObrasEmpregados";
 			this.Text = "Obras - Empregados";
+			this.ClientSize = new System.Drawing.Size(240, 268);
 			this.Load += new System.EventHandler(this.formObrasEmpregados_Load);
 			this.tabControl1.ResumeLayout(false);
 			this.tabPage1.ResumeLayout(false);

@@ -380,6 +380,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formObrasLancar";
             this.Text = "Obras - Lançamento";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Load += new System.EventHandler(this.formObrasLancar_Load);
             this.tabControl1.ResumeLayout(false);
             this.tabPage1.ResumeLayout(false);

@@ -197,6 +197,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formPesquisaClientes";
             this.Text = "Pesquisar Clientes";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Load += new System.EventHandler(this.formPesquisaClientes_Load);
             this.tabPesq.ResumeLayout(false);
             this.tabCodigo.ResumeLayout(false);

@@ -239,6 +239,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formTransferencias";
             this.Text = "Transferências";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Load += new System.EventHandler(this.formTransferencias_Load);
             this.tabPesq.ResumeLayout(false);
             this.tabCodigo.ResumeLayout(false);

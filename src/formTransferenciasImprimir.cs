@@ -95,6 +95,7 @@ namespace AllaVo
             this.MinimizeBox = false;
             this.Name = "formTransferenciasImprimir";
             this.Text = "Transferências Imprimir";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Load += new System.EventHandler(this.formTransferenciasImprimir_Load);
             this.ResumeLayout(false);
         }

@@ -244,6 +244,7 @@ namespace AllaVo {
             this.MinimizeBox = false;
             this.Name = "formTransferenciasIns";
             this.Text = "Transferências";
+            this.ClientSize = new System.Drawing.Size(240, 268);
             this.Load += new System.EventHandler(this.formTransferenciasIns_Load);
             this.tabControl1.ResumeLayout(false);
             this.tabPage1.ResumeLayout(false);
