@@ -129,6 +129,7 @@ namespace AllaVo {
             this.gridOrigem.StyleInfo = resources.GetString("gridOrigem.StyleInfo");
             this.gridOrigem.SupportInfo = "qQAWAfYA5wA4ACsBbwBkAT0BawBjAFcBGgFSATcBIAEpAXgAAwGmANQAuACCACQBhABRAP8A5QA=";
             this.gridOrigem.TabIndex = 21;
+            this.gridOrigem.RowColChange += new System.EventHandler(this.gridOrigem_RowColChange);
             // 
             // lblProduto
             // 
