@@ -213,8 +213,10 @@ namespace AllaVo.Tests
                 else if (!vistos.ContainsKey(f))
                 {
                     vistos[f] = DialogResult.None;
+                    // Handed on after this tick: Mono's timer doesn't tick inside its own tick, so a
+                    // message box that the form opens would wait for an answer forever.
                     if (Formulario != null)
-                        Formulario(f);
+                        f.BeginInvoke(Formulario, f);
                 }
             }
         }

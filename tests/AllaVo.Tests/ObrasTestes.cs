@@ -102,8 +102,7 @@ namespace AllaVo.Tests
             using (Dialogos d = new Dialogos())
             using (formObras o = new formObras())
             {
-                // Each screen is worked once its own modal loop runs, so the next one can open.
-                d.Formulario = f => f.BeginInvoke(new MethodInvoker(() =>
+                d.Formulario = f =>
                 {
                     try
                     {
@@ -134,7 +133,7 @@ namespace AllaVo.Tests
                         erros.Add(e);
                     }
                     f.Close();
-                }));
+                };
                 o.Show();
                 Assert.Equal("C2|C1", Lista(o, "m_gridClientes", "gridClientes", "cliente"));
                 Assert.Equal("O3", Lista(o, "m_gridObras", "gridObras", "obranumero"));

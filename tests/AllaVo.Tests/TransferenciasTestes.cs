@@ -86,9 +86,7 @@ namespace AllaVo.Tests
                 Ambiente.Campo<TextBox>(f, "txtPesq").Text = "001";
                 Ambiente.Invoca(f, "butPesquisar_Produtos_Click");
                 string produto = null;
-                // The timer that answers the dialogs doesn't tick again inside its own tick, so
-                // the dialog is filled in and saved after the tick returns.
-                d.Formulario = ins => ins.BeginInvoke((MethodInvoker)delegate
+                d.Formulario = ins =>
                 {
                     produto = Ambiente.Campo<Label>(ins, "lblProduto").Text;
                     Ambiente.Campo<C1FlexGrid>(ins, "gridOrigem").Row = 2;
@@ -96,7 +94,7 @@ namespace AllaVo.Tests
                     Ambiente.Campo<esel>(ins, "eselLocalizacaoDestino").Chave = "L1";
                     Ambiente.Campo<Valor>(ins, "evalQuantidade").Val = 4;
                     Ambiente.Invoca(ins, "menuTransferir_Click");
-                });
+                };
                 Ambiente.Invoca(f, "menuTransferir_Click");
 
                 Assert.Matches(@"^Areia fina\s+P001\s*$", produto);
