@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlServerCe;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -47,6 +48,28 @@ namespace AllaVo.Tests
                     Assert.False(menu.Visible);
                 }
             });
+        }
+
+        [Fact]
+        public void EsquemaRefeitoSoComExecutavelMaisNovoQueABase()
+        {
+            Ambiente.NovaEmpresa();
+            using (formMenu menu = new formMenu())
+                menu.Show();
+            Ambiente.Executa("drop table Observacoes");
+            using (formMenu menu = new formMenu())
+                menu.Show();
+            Assert.ThrowsAny<Exception>(() => Ambiente.Escalar("select count(*) from Observacoes"));
+
+            using (SqlCeConnection conn = new SqlCeConnection(MainMod.ConnStrDBConfig()))
+            {
+                conn.Open();
+                new SqlCeCommand("update Configura set DBDate='2000-01-01'", conn).ExecuteNonQuery();
+            }
+            using (formMenu menu = new formMenu())
+                menu.Show();
+            Assert.Equal(0, Ambiente.Escalar("select count(*) from Observacoes"));
+            Assert.Equal(File.GetCreationTime(Path.Combine(MainMod.getApplicationDir(), "AllaVo.exe")), MainMod.DBDate);
         }
 
         [Fact]
