@@ -10,11 +10,6 @@ namespace C1.Win.C1FlexGrid
     public class Column : DataGridViewTextBoxColumn
     {
         private Type dataType;
-        private object userData;
-        private IDictionary imageMap;
-        private IDictionary dataMap;
-        private bool imageAndText = true;
-        private ImageAlignEnum imageAlign = ImageAlignEnum.CenterCenter;
         private CellStyle style;
 
         public Column()
@@ -45,11 +40,7 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        public object UserData
-        {
-            get { return userData; }
-            set { userData = value; }
-        }
+        public object UserData { get; set; }
 
         public TextAlignEnum TextAlign
         {
@@ -76,30 +67,14 @@ namespace C1.Win.C1FlexGrid
         }
 
         /// <summary>Cell value to image: a mapped value is painted as its image.</summary>
-        public IDictionary ImageMap
-        {
-            get { return imageMap; }
-            set { imageMap = value; }
-        }
+        public IDictionary ImageMap { get; set; }
 
         /// <summary>Cell value to display text: a mapped value is shown as its text.</summary>
-        public IDictionary DataMap
-        {
-            get { return dataMap; }
-            set { dataMap = value; }
-        }
+        public IDictionary DataMap { get; set; }
 
-        public bool ImageAndText
-        {
-            get { return imageAndText; }
-            set { imageAndText = value; }
-        }
+        public bool ImageAndText { get; set; } = true;
 
-        public ImageAlignEnum ImageAlign
-        {
-            get { return imageAlign; }
-            set { imageAlign = value; }
-        }
+        public ImageAlignEnum ImageAlign { get; set; } = ImageAlignEnum.CenterCenter;
 
         public CellStyle Style
         {
@@ -138,7 +113,6 @@ namespace C1.Win.C1FlexGrid
     public class ColumnCollection : IEnumerable
     {
         private readonly C1FlexGrid grid;
-        private int fixas;
 
         internal ColumnCollection(C1FlexGrid grid)
         {
@@ -174,11 +148,7 @@ namespace C1.Win.C1FlexGrid
             }
         }
 
-        public int Fixed
-        {
-            get { return fixas; }
-            set { fixas = value; }
-        }
+        public int Fixed { get; set; }
 
         public void Remove(int index)
         {
