@@ -105,6 +105,14 @@ namespace ECN
                         AtendeSoap(rede, corpo);
                     else
                         Responde(rede, 404, "Not Found", "text/plain", Encoding.ASCII.GetBytes("nao existe"));
+
+                    // Closed gently, so that bytes the client sent after the request don't reset the
+                    // connection before it has read the answer.
+                    cliente.Client.Shutdown(SocketShutdown.Send);
+                    cliente.ReceiveTimeout = 2000;
+                    while (rede.Read(new byte[512], 0, 512) > 0)
+                    {
+                    }
                 }
                 catch (Exception ex)
                 {
