@@ -20,7 +20,7 @@ create table Produtos (Codigo nchar(15) not null primary key, Descricao nvarchar
 create table Existencias (Produto nchar(15) not null, Armazem nchar(3) not null, Localizacao nchar(5), Lote nchar(10),
   DataFabrico nchar(10), DataValidade nchar(10), Quantidade money);
 
-insert into Empresa values (N'Construções Exemplo, Lda', N'500000000', N'E001', 2, 3, 2);
+insert into Empresa values (N'Construções Exemplo, Lda', N'500000000', N'0002', 2, 3, 2);
 insert into Vendedores values (N'01', N'Ana Sousa', N'A01');
 insert into Vendedores values (N'02', N'Rui Matos', N'A02');
 insert into Armazens values (N'A01', N'Armazém Central');
