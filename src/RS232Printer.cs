@@ -218,6 +218,8 @@ namespace AllaVo
             dados = dados.Replace('á', 'a');
             dados = dados.Replace('À', 'A');
             dados = dados.Replace('à', 'a');
+            dados = dados.Replace('Â', 'A');
+            dados = dados.Replace('â', 'a');
             dados = dados.Replace('È', 'E');
             dados = dados.Replace('è', 'e');
             dados = dados.Replace('ê', 'e');

@@ -3,6 +3,7 @@
 // read by the grid when it paints and formats the column's cells.
 using System;
 using System.Collections;
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace C1.Win.C1FlexGrid
@@ -15,6 +16,7 @@ namespace C1.Win.C1FlexGrid
         public Column()
         {
             SortMode = DataGridViewColumnSortMode.Programmatic;
+            CellTemplate = new CelulaTexto();
         }
 
         public string Caption
@@ -103,6 +105,19 @@ namespace C1.Win.C1FlexGrid
                     return de.Value;
             }
             return null;
+        }
+    }
+
+    /// <summary>
+    /// A text cell that shows its text as stored: Mono's DataGridView reads '&' as a mnemonic
+    /// prefix when it paints, so each '&' is doubled for the paint alone.
+    /// </summary>
+    internal class CelulaTexto : DataGridViewTextBoxCell
+    {
+        protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+        {
+            string texto = formattedValue as string;
+            base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, texto == null ? formattedValue : texto.Replace("&", "&&"), errorText, cellStyle, advancedBorderStyle, paintParts);
         }
     }
 

@@ -272,7 +272,7 @@ namespace AllaVo.Tests
             RS232Printer p = new RS232Printer();
             p.Init(47);
             List<string> linhas = Ambiente.Campo<List<string>>(p, "m_lista");
-            p.L(1, 0, "CONSTRUÇÕES SILVA");
+            p.L(1, 0, "CONSTRUÇÕES CÂMARA");
             p.C(2, 0, 47, "<< Transferência de Armazem >> (Vend:01)");
             p.C(3, 0, 47, "Armazém Origem :A2  Armazem Destino:A1");
             p.L(4, 0, new string('=', 47));
@@ -285,11 +285,11 @@ namespace AllaVo.Tests
             p.C(8, 0, 47, "Responsável");
 
             Assert.All(linhas, l => Assert.Equal(47, l.Length));
-            Assert.Equal(new[] { "", "CONSTRUÇÕES SILVA", "   << Transferência de Armazem >> (Vend:01)", "    Armazém Origem :A2  Armazem Destino:A1",
+            Assert.Equal(new[] { "", "CONSTRUÇÕES CÂMARA", "   << Transferência de Armazem >> (Vend:01)", "    Armazém Origem :A2  Armazem Destino:A1",
                 new string('=', 47), "Produto               Qty                  Lote", "P001             1,234.50            LT2", "", "                  Responsável" },
                 linhas.ConvertAll(l => l.TrimEnd()));
-            Assert.Equal("CONSTRUCOES SILVA", ((string)Ambiente.Invoca(p, "TiraAcentos", linhas[1])).Trim());
-            Assert.Equal("Armazem Responsavel", ((string)Ambiente.Invoca(p, "TiraAcentos", "Armazém Responsável")));
+            Assert.Equal("CONSTRUCOES CAMARA", ((string)Ambiente.Invoca(p, "TiraAcentos", linhas[1])).Trim());
+            Assert.Equal("Lampada Armazem Responsavel", ((string)Ambiente.Invoca(p, "TiraAcentos", "Lâmpada Armazém Responsável")));
         }
     }
 }
