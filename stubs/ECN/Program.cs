@@ -58,7 +58,8 @@ namespace ECN
             }
         }
 
-        // One request per connection; the answer says Connection: close.
+        // One request per connection; the answer says Connection: close, and Proxy-Connection: close,
+        // the one that Mono's client reads when it goes through a proxy.
         static void Atende(object o)
         {
             using (TcpClient cliente = (TcpClient)o)
@@ -174,7 +175,7 @@ namespace ECN
         static void Responde(Stream s, int estado, string texto, string tipo, byte[] corpo)
         {
             string cab = string.Format(CultureInfo.InvariantCulture,
-                "HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
+                "HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\nProxy-Connection: close\r\n\r\n",
                 estado, texto, tipo, corpo.Length);
             byte[] b = Encoding.ASCII.GetBytes(cab);
             s.Write(b, 0, b.Length);
