@@ -187,7 +187,8 @@ namespace AllaVo
 
             // SQLCEDataReader- Passagem de dados
             SqlCeDataReader dr = sqlcmd.ExecuteReader();
-            if (dr.Read())
+            bool encontrado = dr.Read();
+            if (encontrado)
             {
                 m_codigo = dr["codigo"].ToString().Trim();
                 m_descricao = dr["descricao"].ToString().Trim();
@@ -218,14 +219,15 @@ namespace AllaVo
             //Calcula Saldo do Cliente abatendo os recibos pendentes
             sqlcmd.Parameters.Clear();
             // The same command object is reused, so its parameters are cleared first. This query
-            // matches on the trimmed code read above, not on the codigo argument.
+            // matches on the trimmed code read above, not on the codigo argument, and runs only
+            // when a row was read.
             sqlcmd.CommandText = "Select sum(Valor) as Soma from Recibos Where Cliente=@cliente"; ;
             sqlcmd.Parameters.Add("@cliente", System.Data.SqlDbType.NChar, 10).Value = m_codigo;
 
             // SUM over no matching rows returns NULL, which arrives as DBNull whose ToString is
-            // empty, so the length test skips the subtraction. Example: a stored Saldo of 500 with
-            // receipts of 120 and 80 gives a Saldo of 300.
-            Object resultado = sqlcmd.ExecuteScalar();
+            // empty, so the length test skips the subtraction; so does an unknown code. Example:
+            // a stored Saldo of 500 with receipts of 120 and 80 gives a Saldo of 300.
+            Object resultado = encontrado ? sqlcmd.ExecuteScalar() : DBNull.Value;
             if (resultado.ToString().Length > 0)
             {
                 double soma = MainMod.SQLToCurr(Convert.ToString(resultado, System.Globalization.CultureInfo.InvariantCulture));

@@ -106,22 +106,22 @@ namespace AllaVo
             return connString1;
         }
         /// <summary>
-        /// Rounds to the given number of decimals, but pushes an exact whole-number half away from
-        /// the banker's rounding Math.Round uses by default. For example, 2.5 with 0 decimals
-        /// becomes 2.500000000001 and rounds to 3, where Math.Round alone gives 2.
+        /// Rounds to the given number of decimals, but pushes an exact half at the last kept
+        /// decimal away from the banker's rounding Math.Round uses by default. For example, 2.5
+        /// with 0 decimals becomes 2.500000000001 and rounds to 3, where Math.Round alone gives 2.
         /// </summary>
         internal static double ArredondaVal(double valor, int decimais)
         {
             double retval = 0;
 
-            // The fraction is taken against Floor, so for negatives it is measured upward. For
-            // example, -2.5 gives a floor of -3 and a fraction of 0.5, so it is nudged to
-            // -2.499999999999 and rounds to -2.
-            double inteiro = System.Math.Floor(valor);
-            double decimals = valor - inteiro;
+            // The fraction is taken at the last kept decimal against Floor, so for negatives it
+            // is measured upward. For example, -2.5 with 0 decimals gives a floor of -3 and a
+            // fraction of 0.5, so it is nudged to -2.499999999999 and rounds to -2; 1.125 with 2
+            // decimals is nudged the same way and rounds to 1.13.
+            double escala = System.Math.Pow(10, decimais);
+            double inteiro = System.Math.Floor(valor * escala);
+            double decimals = valor * escala - inteiro;
 
-            // Only the fraction of the whole value is tested. A half at a later decimal, such as
-            // 1.125 with 2 decimals, is not nudged and still goes to Math.Round unchanged.
             if (decimals == 0.5)
             {
                 valor = valor + 0.000000000001;
@@ -480,9 +480,9 @@ namespace AllaVo
 
             Cursor.Current = Cursors.WaitCursor;
 
+            SqlCeConnection conn2 = new SqlCeConnection(ConnStrDBConfig());
             try
             {
-                SqlCeConnection conn2 = new SqlCeConnection(ConnStrDBConfig());
                 conn2.Open();
 
                 SqlCeCommand comand2 = new SqlCeCommand("Select * from configura where activo='1' ", conn2);
@@ -580,6 +580,7 @@ namespace AllaVo
                 // The cursor is reset before the message box so the wait cursor does not stay up
                 // while the error is shown.
                 Cursor.Current = Cursors.Default;
+                conn2.Dispose();
                 MessageBox.Show(e.Message, "ERRO-LoadConfigura");
             }
             Cursor.Current = Cursors.Default;
@@ -594,13 +595,12 @@ namespace AllaVo
         internal static bool LoadConfiguraEmpresa()
         {
             bool retval = false;
-            existeconfig = false;
 
             Cursor.Current = Cursors.WaitCursor;
 
+            SqlCeConnection conn2 = new SqlCeConnection(ConnStrDB());
             try
             {
-                SqlCeConnection conn2 = new SqlCeConnection(ConnStrDB());
                 conn2.Open();
 
                 SqlCeCommand comand2 = new SqlCeCommand("Select * from Config", conn2);
@@ -659,6 +659,7 @@ namespace AllaVo
             catch (Exception e)
             {
                 Cursor.Current = Cursors.Default;
+                conn2.Dispose();
                 MessageBox.Show(e.Message, "ERRO-LoadConfigura Empresa");
             }
             Cursor.Current = Cursors.Default;

@@ -45,6 +45,7 @@ namespace AllaVo
 			}
 			catch(Exception E)
 			{
+				cnx.Dispose();
 				if(!Quiet)
 				{
 					System.Windows.Forms.MessageBox.Show(E.Message ,"Create Database SQL",System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning, System.Windows.Forms.MessageBoxDefaultButton.Button1);
@@ -67,9 +68,9 @@ namespace AllaVo
 				// NumRegisto, so table Clientes gets PK_Clientes.
 				cmd.CommandText = string.Format("ALTER TABLE [{0}]  ADD  CONSTRAINT [PK_{0}] PRIMARY KEY  ( [NumRegisto] )  ",TableName);
 				cmd.ExecuteNonQuery();
-				// This result is not checked, so the return value reflects only the two statements
-				// above.
-				AddField(TableName,"DataSys","DateTime null",Quiet);
+				// DataSys already stands from the create statement, so this call fails: it runs
+				// quietly and its result is not checked.
+				AddField(TableName,"DataSys","DateTime null",true);
 				return true;
 			}
 			catch(Exception E)

@@ -39,8 +39,8 @@ namespace AllaVo
 				// Documents\app.sdf';. The engine throws if the file already exists, and the
 				// method then returns false.
 				string ConnectionString = string.Format("Data Source='{0}';", DatabaseFileName);
-				SqlCeEngine engine = new SqlCeEngine(ConnectionString);
-				engine.CreateDatabase();
+				using (SqlCeEngine engine = new SqlCeEngine(ConnectionString))
+					engine.CreateDatabase();
 				return true;
 			}
 			catch(Exception E)
@@ -66,9 +66,9 @@ namespace AllaVo
 				// table name, so table Clientes gets PK_Clientes.
 				cmd.CommandText = string.Format("ALTER TABLE [{0}]  ADD  CONSTRAINT [PK_{0}] PRIMARY KEY  ( [NumRegisto] )  ",TableName);
 				cmd.ExecuteNonQuery();
-				// This result is not checked, so the return value reflects only the two statements
-				// above.
-				AddField(TableName,"DataSys","DateTime null",Quiet);
+				// DataSys already stands from the create statement, so this call fails: it runs
+				// quietly and its result is not checked.
+				AddField(TableName,"DataSys","DateTime null",true);
 				return true;
 			}
 			catch(Exception E)

@@ -232,7 +232,7 @@ namespace AllaVo
             // padded with 0 or cut but never rounded, then left-padded with spaces to 12
             // characters. Positions 0-2 are millions, 3-5 thousands, 6-8 units, 9 the point and
             // 10-11 cents. Example: a text of 1234.5 becomes five spaces followed by 1234.50.
-            Var1 = Var0.ToString();
+            Var1 = Var0.ToString(System.Globalization.CultureInfo.InvariantCulture);
             Var1 = Var1.Trim();
             DecOcorrencia = Var1.IndexOf(".");
             if (DecOcorrencia < 0)
@@ -325,7 +325,7 @@ namespace AllaVo
                                     s1.Append("Um Milhão ");
                                     Flag = 1;
                                 }
-                                else if (((x == 5) && (Var1.Substring(0, 5) == "     ")) || (Var1.Substring(3, 3) == "001"))
+                                else if ((x == 5) && ((Var1.Substring(0, 5) == "     ") || (Var1.Substring(3, 3) == "001")))
                                 {
                                     s1.Append("Mil ");
                                     Flag = 1;
@@ -432,16 +432,16 @@ namespace AllaVo
                     {
                         s1.Append(Dolar);
                     }
-                    else if (Convert.ToDouble(Var1.Substring(0, x)) > 1)
+                    else if (Convert.ToDouble(Var1.Substring(0, x), System.Globalization.CultureInfo.InvariantCulture) > 1)
                     {
                         s1.Append(Dolars);
                     }
-                    else if (Convert.ToDouble(Var1) == 0)
+                    else if (Convert.ToDouble(Var1, System.Globalization.CultureInfo.InvariantCulture) == 0)
                     {
                         s1.Append(Zero);
                     }
 
-                    if ((Var1.Substring(10, 2) != "00") && (Convert.ToDouble(Var1) > 1))
+                    if ((Var1.Substring(10, 2) != "00") && (Convert.ToDouble(Var1, System.Globalization.CultureInfo.InvariantCulture) > 1))
                     {
                         s1.Append(" e ");
                     }
@@ -457,14 +457,15 @@ namespace AllaVo
 
         /// <summary>
         /// Rounds to decimais places with Math.Round, which rounds midpoints to even. Before that,
-        /// values whose fraction of a whole unit is exactly 0.5 are nudged up by 1E-12. Example:
-        /// 2.5 to 0 places becomes 3 instead of 2. For -2.5 the fraction over its floor of -3 is
-        /// 0.5, so it becomes -2.
+        /// values whose fraction at the last kept decimal is exactly 0.5 are nudged up by 1E-12.
+        /// Example: 2.5 to 0 places becomes 3 instead of 2, and 1.125 to 2 places 1.13. For -2.5
+        /// the fraction over its floor of -3 is 0.5, so it becomes -2.
         /// </summary>
         internal static double ArredondaVal(double valor, int decimais)
         {
-            double partInteira = Math.Floor(valor);
-            double decimal0 = valor - partInteira;
+            double escala = Math.Pow(10, decimais);
+            double partInteira = Math.Floor(valor * escala);
+            double decimal0 = valor * escala - partInteira;
             //ajuste na forma de arredondamento
             if (decimal0 == 0.5)
             {

@@ -7,7 +7,7 @@ using Mono.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
-    public class SqlCeEngine
+    public class SqlCeEngine : IDisposable
     {
         private string connectionString;
 
@@ -26,6 +26,11 @@ namespace System.Data.SqlServerCe
             File.Delete(ficheiro + "-wal");
             File.Delete(ficheiro + "-shm");
             Sqlite.Abre(ficheiro).Dispose();
+        }
+
+        /// <summary>Holds nothing open between calls.</summary>
+        public void Dispose()
+        {
         }
     }
 

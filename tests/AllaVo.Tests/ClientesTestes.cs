@@ -135,6 +135,19 @@ namespace AllaVo.Tests
         }
 
         [Fact]
+        public void CodigoInexistenteDeixaAFichaComoEstava()
+        {
+            Clientes();
+            Cliente c = new Cliente();
+            c.LoadCliente("X999");
+            Assert.Null(c.Codigo);
+
+            c.LoadCliente("C001");
+            c.LoadCliente("X999");
+            Assert.Equal("C001 300", c.Codigo + " " + c.Saldo);
+        }
+
+        [Fact]
         public void PesquisaPorCodigoOuDescricaoEmQualquerPosicaoOuNoInicio()
         {
             Clientes();

@@ -1,5 +1,7 @@
 using System;
 using System.Data.SqlServerCe;
+using System.Globalization;
+using System.Threading;
 using Xunit;
 
 namespace AllaVo.Tests
@@ -39,6 +41,8 @@ namespace AllaVo.Tests
             MainMod.LoadConfigura();
             Assert.Equal("S2 DB2 02", MainMod.SQLServer + " " + MainMod.SQLDatabase + " " + MainMod.Vendedor);
             Assert.True(MainMod.existeconfig);
+            MainMod.LoadConfiguraEmpresa();
+            Assert.True(MainMod.existeconfig);
             Configura("update Configura set NomeEmpresa='Aaa' where SQLServer='S1'");
             MainMod.LoadConfigura();
             Assert.Equal("S2", MainMod.SQLServer);
@@ -65,6 +69,37 @@ namespace AllaVo.Tests
             Ambiente.Executa("delete from Config");
             MainMod.LoadConfiguraEmpresa();
             Assert.Equal(" 3", MainMod.NomeEmpresa + " " + MainMod.Config_DecimaisQuantidade);
+        }
+
+        [Fact]
+        public void CriarTabelaNaoAvisaDoDataSysQueJaTem()
+        {
+            Ambiente.NovaEmpresa();
+            SQLCE sqlce = new SQLCE();
+            sqlce.OpenConnection(MainMod.ConnStrDB());
+            using (Dialogos d = new Dialogos())
+            {
+                Assert.True(sqlce.CreateTable("Nova", false));
+                Assert.Empty(d.Mensagens);
+            }
+            sqlce.CloseConnection();
+        }
+
+        [Fact]
+        public void ExtensoEscreveOValorPorExtensoNumaCulturaComVirgula()
+        {
+            CultureInfo antes = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-PT");
+            try
+            {
+                Assert.Equal("Mil Duzentos e Trinta e Quatro Euros e Cinquenta Cêntimos", Funcoes.extenso(1234.5, "EUROS", "M"));
+                // With 001 thousands, only the thousands' 1 reads Mil.
+                Assert.Equal("Um Milhão Mil Um Euros e Um Cêntimo", Funcoes.extenso(1001001.01, "EUROS", "M"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = antes;
+            }
         }
 
         [Fact]
