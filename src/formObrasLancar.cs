@@ -466,9 +466,10 @@ namespace AllaVo
 
 
 		/// <summary>
-		/// Saves one entry. The Movimentos insert decides the outcome. If it fails, the whole
-		/// transaction is rolled back, including the two follow-up inserts. Failures in those
-		/// follow-up inserts are swallowed and do not stop the commit.
+		/// Saves one entry. The Movimentos insert decides the outcome. If it fails, its error is
+		/// shown, the whole transaction is rolled back, including the two follow-up inserts, and the
+		/// inputs are kept. Failures in those follow-up inserts are swallowed and do not stop the
+		/// commit.
 		/// </summary>
 		private void menuGravar_Click(object sender, System.EventArgs e)
 		{
@@ -523,17 +524,18 @@ namespace AllaVo
 				cmd.Parameters.Add("@observacoes",SqlDbType.NChar,100).Value=this.txtObservacoes.Text;
 				cmd.Parameters.Add("@guid",SqlDbType.NChar,40).Value=guid;
 					
-				// This failure is recorded in resultado instead of being thrown. The code then
-				// carries on to the other inserts, and the Commit/Rollback choice is made
+				// This failure is shown and recorded in resultado instead of being thrown. The code
+				// then carries on to the other inserts, and the Commit/Rollback choice is made
 				// afterwards.
 				try 
 				{
 					cmd.ExecuteNonQuery();
 					
 				} 
-				catch (Exception) 
+				catch (Exception err) 
 				{
 					resultado=false;
+					MessageBox.Show(err.Message, "ERRO", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2 );
 				}
 
 				// Parameters are cleared before the command is reused, because it still holds the
@@ -579,6 +581,12 @@ namespace AllaVo
 				cmd.Dispose();
 
 					
+
+				// A rolled back entry keeps its inputs, so it can be saved again.
+				if (resultado == false) 
+				{
+					return;
+				}
 
 				// Both pickers are reset to the same fixed date at midnight. Because their date
 				// parts stay equal, calculatotal measures only the time of day. These assignments
@@ -669,11 +677,12 @@ namespace AllaVo
 			cmd.Parameters.Clear();
 
 			// SQL substring is 1-based, so characters 6 and 7 of "yyyy-MM-dd" are the month
-			// digits. The C# Substring(5,2) is 0-based and picks the same two characters from
-			// vdata.
-			cmd.CommandText="Select sum(total) as soma from movimentos where empregado=@empregado and substring(data,6,2)=@mes";
+			// digits and 1 to 4 the year. The C# Substring(5,2) and Substring(0,4) are 0-based and
+			// pick the same characters from vdata.
+			cmd.CommandText="Select sum(total) as soma from movimentos where empregado=@empregado and substring(data,6,2)=@mes and substring(data,1,4)=@ano";
 			cmd.Parameters.Add("@empregado",SqlDbType.NChar,4).Value=m_empregado;
 			cmd.Parameters.Add("@mes",SqlDbType.NChar,2).Value=vdata.Substring(5,2);
+			cmd.Parameters.Add("@ano",SqlDbType.NChar,4).Value=vdata.Substring(0,4);
 
 			double totalHorasMes=MainMod.drdouble(cmd.ExecuteScalar());
 			
@@ -694,9 +703,10 @@ namespace AllaVo
 
 			cmd.Parameters.Clear();
 			// Only distinct dates are fetched, so a day with several entries is bolded once.
-			cmd.CommandText="Select distinct data from movimentos where empregado=@empregado and substring(data,6,2)=@mes";
+			cmd.CommandText="Select distinct data from movimentos where empregado=@empregado and substring(data,6,2)=@mes and substring(data,1,4)=@ano";
 			cmd.Parameters.Add("@empregado",SqlDbType.NChar,4).Value=m_empregado;
 			cmd.Parameters.Add("@mes",SqlDbType.NChar,2).Value=vdata.Substring(5,2);
+			cmd.Parameters.Add("@ano",SqlDbType.NChar,4).Value=vdata.Substring(0,4);
 
 			DataTable dt=new DataTable();
 			SqlCeDataAdapter da=new SqlCeDataAdapter(cmd);

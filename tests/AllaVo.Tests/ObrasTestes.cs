@@ -175,9 +175,12 @@ namespace AllaVo.Tests
         }
 
         [Fact]
-        public void GravarRecusaZeroENegativoSemGravar()
+        public void GravarRecusaZeroENegativoEAvisaFalhaSemGravar()
         {
             Dados();
+            // A second entry of E3 on that day breaks this index, so its insert fails.
+            Movimento("E3", "O2", "2024-03-15", 8);
+            Ambiente.Executa("Create unique index UmPorDia on Movimentos (empregado,data)");
             using (SqlCeConnection conn = new SqlCeConnection(MainMod.ConnStrDB()))
             using (Dialogos d = new Dialogos())
             {
@@ -189,10 +192,17 @@ namespace AllaVo.Tests
                     Ambiente.Invoca(f, "menuGravar_Click");
                     C<Valor>(f, "evalTotal").Val = -2;
                     Ambiente.Invoca(f, "menuGravar_Click");
+                    Horas(f, 8, 0, 10, 0);
+                    C<TextBox>(f, "txtObservacoes").Text = "Betonagem";
+                    Ambiente.Invoca(f, "menuGravar_Click");
+                    Assert.Equal("Betonagem", C<TextBox>(f, "txtObservacoes").Text);
+                    Assert.Equal(2, C<Valor>(f, "evalTotal").Val);
                 }
-                Assert.Equal(new[] { "Não pode lançar a zero!.", "Não pode lançar negativos!." }, d.Mensagens);
+                Assert.Equal(new[] { "Não pode lançar a zero!.", "Não pode lançar negativos!." }, d.Mensagens.GetRange(0, 2));
+                Assert.Equal(3, d.Mensagens.Count);
             }
-            Assert.Equal(0, Conta("Movimentos"));
+            Assert.Equal(1, Conta("Movimentos"));
+            Assert.Equal(0, Conta("Observacoes"));
             Assert.Equal(0, Conta("ObrasEmpregadosHist"));
         }
 
@@ -205,15 +215,16 @@ namespace AllaVo.Tests
             Movimento("E3", "O1", "2024-03-20", 4);
             Movimento("E3", "O1", "2024-04-02", 1);
             Movimento("E1", "O1", "2024-03-15", 5);
+            Movimento("E3", "O1", "2023-03-15", 3);
             using (SqlCeConnection conn = new SqlCeConnection(MainMod.ConnStrDB()))
             {
                 conn.Open();
                 using (formObrasLancar f = AbreLancar(conn, "E3", new DateTime(2024, 3, 15)))
                 {
-                    Assert.Equal("10.00 14.00 13.00", Totais(f));
+                    Assert.Equal("10.00 14.00 16.00", Totais(f));
                     Assert.Equal("03-15|03-20", Negrito(f));
                     C<MonthCalendar>(f, "edatData").SetDate(new DateTime(2024, 4, 2));
-                    Assert.Equal("1.00 1.00 13.00", Totais(f));
+                    Assert.Equal("1.00 1.00 16.00", Totais(f));
                     Assert.Equal("04-02", Negrito(f));
                 }
             }
