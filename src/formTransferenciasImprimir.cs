@@ -161,13 +161,13 @@ namespace AllaVo
 
         private void ImprimeTransferencias_MZ320()
         {
+            SerialPort coms232_port = new SerialPort();
             try
             {
                 // NumMaxChars is the printable line width in characters; separators and centred
                 // text are sized to it.
                 int i = 0, NumMaxChars = 47;
 
-                SerialPort coms232_port = new SerialPort();
                 coms232_port.PortName = MainMod.printer_comport;
                 coms232_port.Parity = Parity.None;
                 coms232_port.StopBits = StopBits.One;
@@ -233,28 +233,31 @@ namespace AllaVo
                         cmd.Parameters.Add("@armazemorigem",SqlDbType.NChar,3).Value=armazemorigem;
                         cmd.Parameters.Add("@armazemdestino", SqlDbType.NChar, 3).Value = armazemdestino;
 
-                        SqlCeDataReader RecTransf = cmd.ExecuteReader();
-                        while (RecTransf.Read())
+                        using (cmd)
+                        using (SqlCeDataReader RecTransf = cmd.ExecuteReader())
                         {
-                            string cod = RecTransf["produto"].ToString().Trim();
-                            double qtd = MainMod.drdouble(RecTransf["quantidade"]);
-                            string lote = RecTransf["lote"].ToString().Trim();
+                            while (RecTransf.Read())
+                            {
+                                string cod = RecTransf["produto"].ToString().Trim();
+                                double qtd = MainMod.drdouble(RecTransf["quantidade"]);
+                                string lote = RecTransf["lote"].ToString().Trim();
  
-                            posPrint.L(i, 0, cod);
+                                posPrint.L(i, 0, cod);
 
-                            // The quantity is right-aligned to column 25, under the "Qty" heading,
-                            // and formatted with the configured number of decimal places.
-                            posPrint.R(i, 25, qtd.ToString(MainMod.Config_Format_DecimaisQuantidade).Trim());
+                                // The quantity is right-aligned to column 25, under the "Qty" heading,
+                                // and formatted with the configured number of decimal places.
+                                posPrint.R(i, 25, qtd.ToString(MainMod.Config_Format_DecimaisQuantidade).Trim());
 
-                            // The batch starts at column 37, which leaves 10 characters before the
-                            // 47-character line width is reached.
-                            posPrint.L(i, 37, lote);
-                            i++;
+                                // The batch starts at column 37, which leaves 10 characters before the
+                                // 47-character line width is reached.
+                                posPrint.L(i, 37, lote);
+                                i++;
+                            }
+                            // The reader must be closed before the next pair runs its own command on
+                            // the same connection; the using blocks also release both if a line fails.
+                            RecTransf.Close();
+                            cmd.Dispose();
                         }
-                        // The reader must be closed before the next pair runs its own command on
-                        // the same connection.
-                        RecTransf.Close();
-                        cmd.Dispose();
 
                         posPrint.SendToPrinter(coms232_port);
                         i = 0;
@@ -282,8 +285,8 @@ namespace AllaVo
                         posPrint.SendToPrinter(coms232_port);
                     }
                 }
-                // The port is only closed when every slip prints; if an exception occurs, the
-                // catch shows a message and the port stays open.
+                // The port is closed here when every slip prints; if an exception occurs, the
+                // catch closes it after its message.
                 coms232_port.Close();
                 coms232_port.Dispose();
 
@@ -293,6 +296,7 @@ namespace AllaVo
                 // Any failure, whether opening the port, a write timeout or a query error, shows
                 // this single generic message, and slips that were already sent stay printed.
                 MessageBox.Show(String.Format("Ocorreu um erro ao tentar imprimir o documento!"), "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
+                coms232_port.Close();
             }
         }
 
