@@ -126,9 +126,9 @@ namespace AllaVo
 
 		private void ExamineDir(string strDir, System.Windows.Forms.TreeNode node)
 		{
-			// The try wraps the whole loop. An IO exception on any subfolder silently stops
-			// listing the remaining siblings at this level, keeping whatever nodes were already
-			// added.
+			// The try wraps the whole loop: a folder whose subfolders cannot be read shows none.
+			// A subfolder whose files cannot be read keeps its node, and its siblings are still
+			// listed.
 			try
 			{
 				System.Windows.Forms.TreeNode treenode;
@@ -150,20 +150,26 @@ namespace AllaVo
 					ExamineDir(itemdir, treenode);
 					if (showfiles)
 					{
-						files=Directory.GetFiles(itemdir,filespatt);
-                        foreach(string file in files)
-                        {
-                            filenode = new TreeNode();
-                            fi=new FileInfo(file);
-                            if ((fi.Attributes & FileAttributes.Archive) == FileAttributes.Archive)
+						try
+						{
+							files=Directory.GetFiles(itemdir,filespatt);
+                            foreach(string file in files)
                             {
-                                filenode.ImageIndex= 4;
-                                filenode.SelectedImageIndex=4;
+                                filenode = new TreeNode();
+                                fi=new FileInfo(file);
+                                if ((fi.Attributes & FileAttributes.Archive) == FileAttributes.Archive)
+                                {
+                                    filenode.ImageIndex= 4;
+                                    filenode.SelectedImageIndex=4;
+                                }
+                                filenode.Tag=file;
+                                filenode.Text=Path.GetFileName(file);
+                                treenode.Nodes.Add(filenode);
                             }
-                            filenode.Tag=file;
-                            filenode.Text=Path.GetFileName(file);
-                            treenode.Nodes.Add(filenode);
-                        }
+						}
+						catch
+						{
+						}
 					}
 				}
 			}

@@ -183,6 +183,8 @@ namespace AllaVo
                SqlCeDataAdapter adapter = new SqlCeDataAdapter(cmd);
                DataTable tabela = new DataTable();
                adapter.Fill(tabela);
+               adapter.Dispose();
+               cmd.Dispose();
                // carrega browse
                m_gridObras.Carrega(tabela);
                m_gridObras.SeleccionaItem(1);
@@ -231,6 +233,7 @@ namespace AllaVo
                // The call is modal, so the user returns to this screen once the employee form
                // closes.
                fObrasEmpregados.ShowDialog();
+               fObrasEmpregados.Dispose();
 
           }
 
