@@ -233,31 +233,28 @@ namespace AllaVo
                         cmd.Parameters.Add("@armazemorigem",SqlDbType.NChar,3).Value=armazemorigem;
                         cmd.Parameters.Add("@armazemdestino", SqlDbType.NChar, 3).Value = armazemdestino;
 
-                        using (cmd)
-                        using (SqlCeDataReader RecTransf = cmd.ExecuteReader())
+                        SqlCeDataReader RecTransf = cmd.ExecuteReader();
+                        while (RecTransf.Read())
                         {
-                            while (RecTransf.Read())
-                            {
-                                string cod = RecTransf["produto"].ToString().Trim();
-                                double qtd = MainMod.drdouble(RecTransf["quantidade"]);
-                                string lote = RecTransf["lote"].ToString().Trim();
+                            string cod = RecTransf["produto"].ToString().Trim();
+                            double qtd = MainMod.drdouble(RecTransf["quantidade"]);
+                            string lote = RecTransf["lote"].ToString().Trim();
  
-                                posPrint.L(i, 0, cod);
+                            posPrint.L(i, 0, cod);
 
-                                // The quantity is right-aligned to column 25, under the "Qty" heading,
-                                // and formatted with the configured number of decimal places.
-                                posPrint.R(i, 25, qtd.ToString(MainMod.Config_Format_DecimaisQuantidade).Trim());
+                            // The quantity is right-aligned to column 25, under the "Qty" heading,
+                            // and formatted with the configured number of decimal places.
+                            posPrint.R(i, 25, qtd.ToString(MainMod.Config_Format_DecimaisQuantidade).Trim());
 
-                                // The batch starts at column 37, which leaves 10 characters before the
-                                // 47-character line width is reached.
-                                posPrint.L(i, 37, lote);
-                                i++;
-                            }
-                            // The reader must be closed before the next pair runs its own command on
-                            // the same connection; the using blocks also release both if a line fails.
-                            RecTransf.Close();
-                            cmd.Dispose();
+                            // The batch starts at column 37, which leaves 10 characters before the
+                            // 47-character line width is reached.
+                            posPrint.L(i, 37, lote);
+                            i++;
                         }
+                        // The reader must be closed before the next pair runs its own command on
+                        // the same connection.
+                        RecTransf.Close();
+                        cmd.Dispose();
 
                         posPrint.SendToPrinter(coms232_port);
                         i = 0;
