@@ -158,30 +158,32 @@ namespace AllaVo
         /// </summary>
         public void ReadColsWidths(string connSTR, string chave)
         {
-            SqlCeConnection co = new SqlCeConnection(connSTR);
-            co.Open();
-            SqlCeCommand comando = new SqlCeCommand();
-            comando.Connection = co;
-            comando.CommandText = "Select chave,intvalue from settings where chave like @chave order by chave";
-            comando.Parameters.Add(new SqlCeParameter("@chave", chave + "%"));
-            SqlCeDataReader rdr = comando.ExecuteReader();
-            while (rdr.Read())
+            using (SqlCeConnection co = new SqlCeConnection(connSTR))
             {
-                string KEY = rdr["chave"].ToString();
-                try
+                co.Open();
+                SqlCeCommand comando = new SqlCeCommand();
+                comando.Connection = co;
+                comando.CommandText = "Select chave,intvalue from settings where chave like @chave order by chave";
+                comando.Parameters.Add(new SqlCeParameter("@chave", chave + "%"));
+                using (SqlCeDataReader rdr = comando.ExecuteReader())
                 {
-                    int VAL = Convert.ToInt32(rdr["intvalue"]);
-                    // Stripping the prefix turns "ClientesNome" with chave "Clientes" back into
-                    // "Nome".
-                    string COLNAME = KEY.Substring(chave.Length);
-                    grid.Cols[COLNAME.Trim()].Width = VAL;
-                }
-                catch
-                {
+                    while (rdr.Read())
+                    {
+                        string KEY = rdr["chave"].ToString();
+                        try
+                        {
+                            int VAL = Convert.ToInt32(rdr["intvalue"]);
+                            // Stripping the prefix turns "ClientesNome" with chave "Clientes"
+                            // back into "Nome".
+                            string COLNAME = KEY.Substring(chave.Length);
+                            grid.Cols[COLNAME.Trim()].Width = VAL;
+                        }
+                        catch
+                        {
+                        }
+                    }
                 }
             }
-            co.Close();
-            co.Dispose();
         }
 
         private void teste()
@@ -524,9 +526,10 @@ namespace AllaVo
                 BrowseColsProps bp = (BrowseColsProps)cl.UserData;
                 if (bp.CheckBox)
                 {
-                    // Here i is a grid row number starting past the header at 1, and each value
-                    // goes through the Row_Index lookup and is flipped with 1 - value.
-                    for (int i = 1; i <= dt.Rows.Count; i++)
+                    // Here i is a grid row number starting past the header at 1, so only the rows
+                    // the filter shows are walked; each value goes through the Row_Index lookup and
+                    // is flipped with 1 - value.
+                    for (int i = 1; i < grid.Rows.Count; i++)
                     {
                         int val = Convert.ToInt32(GetValorColuna(ColumnName, i));
                         SetValorColuna(ColumnName, 1 - val, i);
@@ -571,13 +574,13 @@ namespace AllaVo
         }
 
         /// <summary>
-        /// Maps each selected grid row to its record through Row_Index and returns the ColumnRet
-        /// values in grid order.
+        /// Maps each selected grid row past the header to its record through Row_Index and returns
+        /// the ColumnRet values in grid order.
         /// </summary>
         public ArrayList RegistosSeleccionados(string ColumnRet)
         {
             ArrayList res = new ArrayList();
-            for (int i = 0; i < grid.Rows.Count; i++)
+            for (int i = 1; i < grid.Rows.Count; i++)
             {
                 
                 if (grid.Rows[i].Selected)

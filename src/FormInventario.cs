@@ -464,7 +464,7 @@ namespace AllaVo
         {
             Cursor.Current = Cursors.WaitCursor;
             // Ends any open edit, so AfterEdit saves the quantity before the connection closes.
-            gridProdutos.FinishEditing(true);
+            gridProdutos.FinishEditing(false);
             m_gridProdutos.SaveColsWidths(MainMod.ConnStrDBConfig(), "gridinventarioprodutos");
             // Closing through this menu is what closes the connection; the form has no control
             // box.

@@ -123,8 +123,11 @@ namespace AllaVo
                 else
                 {
                     // A minus is never typed in place. It is put at the front once and the
-                    // keystroke is consumed, so a second press is ignored.
+                    // keystroke is consumed, so a second press is ignored; the caret or selection
+                    // moves one place on with the text, so the next digits land after the minus.
+                    int inicio = txtValor.SelectionStart + 1, comprimento = txtValor.SelectionLength;
                     txtValor.Text = (e.KeyChar + txtValor.Text);
+                    txtValor.Select(inicio, comprimento);
                     e.Handled = true;
                     return;
                 }

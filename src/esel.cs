@@ -79,10 +79,10 @@ namespace AllaVo
             {
                 dt.Rows.Add(new object[] { l[i].Value, l[i].Texto });
             }
-            comboSel.DataSource = dt;
-            comboSel.SelectedIndex = 0;
             comboSel.DisplayMember = "text";
             comboSel.ValueMember = "value";
+            comboSel.DataSource = dt;
+            comboSel.SelectedIndex = 0;
         }
 
         private void comboSel_SelectedIndexChanged(object sender, EventArgs e)

@@ -157,6 +157,20 @@ namespace AllaVo.Tests
             return string.Join("|", t);
         }
 
+        /// <summary>Types the keys into the box with all its text selected, as on entering it.</summary>
+        static void Escreve(Valor v, string teclas)
+        {
+            TextBox t = Ambiente.Campo<TextBox>(v, "txtValor");
+            t.SelectAll();
+            foreach (char c in teclas)
+            {
+                KeyPressEventArgs e = new KeyPressEventArgs(c);
+                Ambiente.Invoca(v, "txtValor_KeyPress", t, e);
+                if (!e.Handled)
+                    t.SelectedText = c.ToString();
+            }
+        }
+
         [Fact]
         public void ExistenciaDescontaTransferenciasDestinoNaoEAOrigemEQuantidadeLimitada()
         {
@@ -167,8 +181,18 @@ namespace AllaVo.Tests
             Transferencia("P002", "A2", "L2", "A3", "L1", "LT2", 1);
             using (SqlCeConnection c = Ligacao())
             using (Dialogos d = new Dialogos(DialogResult.OK, DialogResult.OK, DialogResult.Yes))
-            using (formTransferenciasIns f = Dialogo(c))
+            using (formTransferenciasIns f = new formTransferenciasIns("P001", "Areia fina", c))
             {
+                // The first list already gives its key to whoever listens to SelChange.
+                esel destino = Ambiente.Campo<esel>(f, "eselArmazemDestino");
+                List<string> chaves = new List<string>();
+                destino.SelChange += () =>
+                {
+                    try { chaves.Add(destino.Chave); }
+                    catch (System.InvalidCastException) { chaves.Add("erro"); }
+                };
+                f.Show();
+                Assert.Equal("A2", chaves[0]);
                 Assert.Equal(9.5, Existe(f, 1));
                 Assert.Equal(5.5, Existe(f, 2));
                 Assert.Equal("A2:A2 - Armazém A2;A3:A3 - Armazém A3;", Destinos(f));
@@ -176,6 +200,8 @@ namespace AllaVo.Tests
                 Assert.Equal("A1:A1 - Armazém A1;A3:A3 - Armazém A3;", Destinos(f));
 
                 Valor qtd = Ambiente.Campo<Valor>(f, "evalQuantidade");
+                Escreve(qtd, "-2");
+                Assert.Equal(-2, qtd.Val);
                 Ambiente.Invoca(f, "menuTransferir_Click");
                 qtd.Val = 5.51;
                 Ambiente.Invoca(f, "menuTransferir_Click");
@@ -260,6 +286,11 @@ namespace AllaVo.Tests
                 Assert.Equal("A2>A1", pares.GetValorColuna("armazemorigem", 2).ToString().Trim() + ">" + pares.GetValorColuna("armazemdestino", 2).ToString().Trim());
                 Ambiente.Invoca(f, "menuInverte_Click");
                 Assert.Equal(new object[] { 1, 1 }, pares.RegistosCheckados("c", "c").ToArray());
+                // With a filter, only the rows it shows are inverted.
+                pares.Filtra("armazemorigem='A2'");
+                Ambiente.Invoca(f, "menuInverte_Click");
+                pares.Filtra("");
+                Assert.Equal("A1", string.Join(",", pares.RegistosCheckados("c", "armazemorigem").ToArray()).Trim());
 
                 Ambiente.Invoca(f, "menuImprimir_Click");
                 Assert.Equal(new[] { "Ocorreu um erro ao tentar imprimir o documento!" }, d.Mensagens);
