@@ -158,32 +158,30 @@ namespace AllaVo
         /// </summary>
         public void ReadColsWidths(string connSTR, string chave)
         {
-            using (SqlCeConnection co = new SqlCeConnection(connSTR))
+            SqlCeConnection co = new SqlCeConnection(connSTR);
+            co.Open();
+            SqlCeCommand comando = new SqlCeCommand();
+            comando.Connection = co;
+            comando.CommandText = "Select chave,intvalue from settings where chave like @chave order by chave";
+            comando.Parameters.Add(new SqlCeParameter("@chave", chave + "%"));
+            SqlCeDataReader rdr = comando.ExecuteReader();
+            while (rdr.Read())
             {
-                co.Open();
-                SqlCeCommand comando = new SqlCeCommand();
-                comando.Connection = co;
-                comando.CommandText = "Select chave,intvalue from settings where chave like @chave order by chave";
-                comando.Parameters.Add(new SqlCeParameter("@chave", chave + "%"));
-                using (SqlCeDataReader rdr = comando.ExecuteReader())
+                string KEY = rdr["chave"].ToString();
+                try
                 {
-                    while (rdr.Read())
-                    {
-                        string KEY = rdr["chave"].ToString();
-                        try
-                        {
-                            int VAL = Convert.ToInt32(rdr["intvalue"]);
-                            // Stripping the prefix turns "ClientesNome" with chave "Clientes"
-                            // back into "Nome".
-                            string COLNAME = KEY.Substring(chave.Length);
-                            grid.Cols[COLNAME.Trim()].Width = VAL;
-                        }
-                        catch
-                        {
-                        }
-                    }
+                    int VAL = Convert.ToInt32(rdr["intvalue"]);
+                    // Stripping the prefix turns "ClientesNome" with chave "Clientes" back into
+                    // "Nome".
+                    string COLNAME = KEY.Substring(chave.Length);
+                    grid.Cols[COLNAME.Trim()].Width = VAL;
+                }
+                catch
+                {
                 }
             }
+            co.Close();
+            co.Dispose();
         }
 
         private void teste()
