@@ -485,7 +485,18 @@ namespace AllaVo
             if (result == DialogResult.Yes)
             {
                 Cursor.Current = Cursors.WaitCursor;
-                conn.Open();
+                try
+                {
+                    conn.Open();
+                }
+                catch (Exception ex)
+                {
+                    Cursor.Current = Cursors.Default;
+                    MessageBox.Show(ex.Message, "ERRO", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+                    connCE.Dispose();
+                    conn.Dispose();
+                    return;
+                }
                 connCE.Open();
                 SqlCeTransaction iTrans = connCE.BeginTransaction();
                 // Two independent transactions are opened, one per database. Every insert below is
@@ -568,16 +579,17 @@ namespace AllaVo
                             cmd2.Parameters.Add("@observa", SqlDbType.Text).Value = strObservacoes;
                             cmd2.Parameters.Add("@guid", SqlDbType.NChar, 40).Value = strGUID;
 
-                            // A failed insert of a single work-hour row is ignored here, and the
-                            // loop carries on with the next row. This differs from the inventory
-                            // and transfer loops, where a failed insert aborts the whole export
-                            // through the outer catch.
+                            // A work-hour row already on the server (its guid is unique there) is
+                            // skipped and the loop carries on; any other failed insert aborts the
+                            // whole export through the outer catch, as in the inventory and
+                            // transfer loops.
                             try
                             {
                                 cmd2.ExecuteNonQuery();
                             }
-                            catch
+                            catch (SqlException erro)
                             {
+                                if (erro.Number != 2627 && erro.Number != 2601) throw;
                             }
                         }
                         // This delete clears the whole local table, including rows with a zero
@@ -790,9 +802,10 @@ namespace AllaVo
                 catch (Exception ex)
                 {
                     // Both transactions are rolled back together, so the local tables keep every
-                    // row when any insert, delete or the configuration update throws.
+                    // row when any insert, delete or the configuration update throws. When only
+                    // the local commit fails, the server side is already committed and stays.
                     iTrans.Rollback();
-                    iSQLTrans.Rollback();
+                    if (iSQLTrans.Connection != null) iSQLTrans.Rollback();
                     Cursor.Current = Cursors.Default;
                     MessageBox.Show(ex.Message, "ERRO", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 

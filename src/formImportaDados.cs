@@ -15,6 +15,7 @@ namespace AllaVo
     {
         private int vez;
         int registosrefresh = 15;
+        int esperamaxima = 300; // segundos à espera dos dados do servidor
 
         public formImportaDados()
         {
@@ -48,11 +49,12 @@ namespace AllaVo
             {
                 lblStatus0.Text = "Preparando informação!";
                 lblStatus0.Refresh();
-                db.Open();
-                dbPDA.Open();
                 try
                 {
+                    db.Open();
+                    dbPDA.Open();
                     Cursor.Current = Cursors.WaitCursor;
+                    SqlConnection dbMSDB = new SqlConnection(MainMod.ConnStrDBSQLMSDB(5));
                     try
                     {
                         SqlCommand sqlDeleteConfig = new SqlCommand();
@@ -63,7 +65,6 @@ namespace AllaVo
                         sqlDeleteConfig.Dispose();
 
                         string nomejob = string.Format("{0} - Export to PDA - (Vendedor {1})", MainMod.SQLDatabase, MainMod.Vendedor);
-                        SqlConnection dbMSDB = new SqlConnection(MainMod.ConnStrDBSQLMSDB(5));
                         dbMSDB.Open();
                         SqlCommand sqlSP = new SqlCommand();
                         sqlSP.Connection = dbMSDB;
@@ -77,6 +78,7 @@ namespace AllaVo
                     catch (SqlException erroSQL)
                     {
                         MessageBox.Show(string.Format("Ocorreu um erro!\n{0}", erroSQL.Message), "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2);
+                        dbMSDB.Dispose();
                         db.Close();
                         dbPDA.Close();
                         db.Dispose();
@@ -86,6 +88,7 @@ namespace AllaVo
 
                     SqlCommand sqlCount;
                     int numreg=0;
+                    DateTime limite = DateTime.Now.AddSeconds(esperamaxima);
                     while (true)
                     {
                         sqlCount = new SqlCommand();
@@ -95,6 +98,7 @@ namespace AllaVo
                         numreg = (int)sqlCount.ExecuteScalar();
                         sqlCount.Dispose();
                         if (numreg != 0) break;
+                        if (DateTime.Now > limite) throw new Exception("O servidor não preparou os dados do vendedor!");
                         MainMod.Espera(2000);
                     }
 
@@ -772,6 +776,8 @@ namespace AllaVo
             cmdPDA.Connection = dbPDA;
             cmdPDA.Transaction = cmdPDATrans;
             DateTime inicio = DateTime.Now;
+            bool confirmado = false;
+            WebResponse wsResponse = null;
             if (resposta == DialogResult.Yes)
             {
                 try
@@ -804,7 +810,7 @@ namespace AllaVo
                         lblStatus0.Refresh();
                         WebRequest ws;
                         ws = WebRequest.Create(string.Format("http://ws.ecn-servidor.example/temp/{0}", ficheirofinal));
-                        WebResponse wsResponse = ws.GetResponse();
+                        wsResponse = ws.GetResponse();
                         Stream stream = wsResponse.GetResponseStream();
                         StreamReader reader = new StreamReader(stream, Encoding.Default);
                         string line = null;
@@ -875,6 +881,7 @@ namespace AllaVo
                         Cursor.Current = Cursors.WaitCursor;
                         reader.Close();
                         cmdPDATrans.Commit();
+                        confirmado = true;
                         WS.ETabelasPDA(131113,ficheirofinal);
                         Cursor.Current = Cursors.Default;
                         //Guardar datahora de sucesso na base de dados
@@ -904,7 +911,8 @@ namespace AllaVo
                 catch (Exception e)
                 {
                     Cursor.Current = Cursors.WaitCursor;
-                    cmdPDATrans.Rollback();
+                    if (wsResponse != null) wsResponse.Close();
+                    if (!confirmado) cmdPDATrans.Rollback();
                     Cursor.Current = Cursors.Default;
                     MessageBox.Show(string.Format("Não foi possível importar a informação porque ocorreu um erro.\n{0}", e.Message), "ERRO", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
                 }

@@ -167,6 +167,25 @@ namespace AllaVo.Tests
             }
         }
 
+        /// <summary>A failure after the commit (here the time can't be recorded) is shown; the committed data stays.</summary>
+        [Fact]
+        public void FalhaDepoisDeGravarDaUmaMensagem()
+        {
+            using (Ecn())
+            {
+                Ficheiro(Hora, A, B, C);
+                Empresa();
+                using (SqlCeConnection conn = new SqlCeConnection(MainMod.ConnStrDBConfig()))
+                {
+                    conn.Open();
+                    new SqlCeCommand("alter table Configura rename column UltimaImportacaoECN to Fora", conn).ExecuteNonQuery();
+                }
+                using (formImportaDados f = Abre<formImportaDados>())
+                    Assert.StartsWith("Não foi possível importar a informação porque ocorreu um erro.", Clica(f, "menuIImportar_Click", DialogResult.Yes)[1]);
+                Assert.Equal("OB1", Linhas("Select ObraNumero from Obras"));
+            }
+        }
+
         [Fact]
         public void EnviarPorEcnCarregaAsHorasPorEnviarEMarcaAsComS()
         {

@@ -268,5 +268,78 @@ namespace AllaVo.Tests
             MainMod.LoadConfigura();
             Assert.Equal("", MainMod.UltimaExportacao);
         }
+
+        [Fact]
+        public void ReceberSemDadosDoServidorParaAoFimDoTempo()
+        {
+            // Without Empresa the job's last step fails, so PDA_Config never gets the seller's row.
+            Servidor("alter table Empresa rename to Empresa_Fora");
+            try
+            {
+                using (Dialogos d = new Dialogos(DialogResult.Yes))
+                using (formImportaDados f = Abre(new formImportaDados(), true))
+                {
+                    typeof(formImportaDados).GetField("esperamaxima", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(f, 1);
+                    Ambiente.Invoca(f, "menuIImportar_Click");
+                    Assert.Equal("Não foi possível importar a informação porque ocorreu um erro.\nO servidor não preparou os dados do vendedor!", d.Mensagens[1]);
+                }
+            }
+            finally
+            {
+                Servidor("alter table Empresa_Fora rename to Empresa");
+            }
+        }
+
+        [Fact]
+        public void ServidorQueDesapareceAntesDeConfirmarDaUmaMensagem()
+        {
+            ServidorSql outro = new ServidorSql();
+            Ambiente.NovaEmpresa(outro.Nome, "EMPRESA", "01");
+            using (Dialogos d = new Dialogos(DialogResult.Yes, DialogResult.OK, DialogResult.Yes))
+            using (formImportaDados fi = Abre(new formImportaDados(), true))
+            using (formExportaDados fe = Abre(new formExportaDados(), true))
+            {
+                outro.Dispose();
+                Ambiente.Invoca(fi, "menuIImportar_Click");
+                Ambiente.Invoca(fe, "menuExportar_Click");
+                Assert.StartsWith("Não foi possível importar a informação porque ocorreu um erro.", d.Mensagens[1]);
+                Assert.Equal("Confirma o Envio dos Movimentos?", d.Mensagens[2]);
+                Assert.Equal(4, d.Mensagens.Count);
+            }
+        }
+
+        [Fact]
+        public void EnviarHorasQueOServidorRecusaGuardaAsESaltaAsJaEnviadas()
+        {
+            ApagaRecolhas();
+            Ambiente.Executa(Movimento, "E01", "12:30", 4.5, "N", "g1");
+            Servidor("alter table PDA_ObrasRecolhas rename to PDA_Fora");
+            try
+            {
+                using (Dialogos d = new Dialogos(DialogResult.Yes))
+                using (formExportaDados f = Abre(new formExportaDados(), true))
+                {
+                    Ambiente.Invoca(f, "menuExportar_Click");
+                    Assert.Contains("PDA_ObrasRecolhas", d.Mensagens[1]);
+                }
+            }
+            finally
+            {
+                Servidor("alter table PDA_Fora rename to PDA_ObrasRecolhas");
+            }
+            Assert.Equal(1, Conta("Movimentos"));
+
+            // A row whose guid the server already has (sent before) is skipped and the rest go.
+            Servidor("insert into PDA_ObrasRecolhas (vendedor,Guid) values ('01','g1')");
+            Ambiente.Executa(Movimento, "E02", "12:00", 4, "N", "g2");
+            using (Dialogos d = new Dialogos(DialogResult.Yes))
+            using (formExportaDados f = Abre(new formExportaDados(), true))
+            {
+                Ambiente.Invoca(f, "menuExportar_Click");
+                Assert.Single(d.Mensagens);
+            }
+            Assert.Equal("g1|g2", Linhas("select Guid from PDA_ObrasRecolhas order by Guid"));
+            Assert.Equal(0, Conta("Movimentos"));
+        }
     }
 }
