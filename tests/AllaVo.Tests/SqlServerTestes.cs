@@ -30,7 +30,7 @@ namespace AllaVo.Tests
         }
     }
 
-    /// <summary>Receive (job 5) and send (job 7) by SQL Server, through formImportaDados and formExportaDados.</summary>
+    /// <summary>Receive and send by SQL Server, through formImportaDados and formExportaDados.</summary>
     public class SqlServerTestes : IClassFixture<ServidorSql>
     {
         const string Movimento = "insert into Movimentos (Cliente,Obra,Empregado,Data,Ini,Fim,Total,Observacoes,EnviadoECN,GUID) values ('C001','OB001',@p0,'2024-05-02','08:00',@p1,@p2,'nota',@p3,@p4)";
