@@ -252,8 +252,8 @@ namespace AllaVo
             this.Name = "formExportaDados";
             this.Text = "Enviar Movimentos";
             this.ClientSize = new System.Drawing.Size(240, 268);
-            this.Activated += new System.EventHandler(this.formExportaEncomendas_Activated);
-            this.Shown += new System.EventHandler(this.formExportaEncomendas_Activated);
+            this.Activated += new System.EventHandler(this.formExportaDados_Activated);
+            this.Shown += new System.EventHandler(this.formExportaDados_Activated);
             this.Load += new System.EventHandler(this.formExportaDados_Load);
             this.panel1.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -895,8 +895,8 @@ namespace AllaVo
                     sb.Append(ZerarD(datarow["ini"].ToString(), 5, " "));
                     sb.Append(ZerarD(datarow["fim"].ToString(), 5, " "));
                     // The total is right-justified to 10 characters, with a dot as the decimal
-                    // separator whatever the device culture. For example, 7,5 becomes "
-                    // 7.5".
+                    // separator whatever the device culture. For example, 7,5 becomes
+                    // "       7.5".
                     sb.Append(Zerar(MudaPonto(drdouble(datarow["total"])), 10, " "));
                     sb.Append(ZerarD(datarow["observacoes"].ToString(), 100, " "));
                     sb.Append(ZerarD(datarow["guid"].ToString(), 40, " "));
@@ -996,7 +996,7 @@ namespace AllaVo
         /// The reachability checks run once, when the form is first shown or activated. The vez flag
         /// stops them from repeating each time the form regains focus.
         /// </summary>
-        private void formExportaEncomendas_Activated(object sender, System.EventArgs e)
+        private void formExportaDados_Activated(object sender, System.EventArgs e)
         {
             if (vez == 0)
             {

@@ -186,7 +186,7 @@ namespace AllaVo
 		{
 			foreach(TreeNode no in treeView1.Nodes)
 			{
-				TreeNode no1=FindNode00(no, path);
+				TreeNode no1=FindNode(no, path);
 				if (no1!=null)
 					return no1;
 				if (no.FullPath.ToLower()==path.ToLower())
@@ -199,7 +199,7 @@ namespace AllaVo
 		/// Depth-first search comparing FullPath without regard to case. Any exception is swallowed
 		/// and treated as not found.
 		/// </summary>
-		private TreeNode FindNode00(TreeNode node, string path)
+		private TreeNode FindNode(TreeNode node, string path)
 		{
             // find byfullpath
 			try
@@ -210,7 +210,7 @@ namespace AllaVo
 						return no;
 					else 
 					{
-						TreeNode found=FindNode00(no, path);
+						TreeNode found=FindNode(no, path);
 						if (found!=null)
 							return found;
 					}

@@ -415,7 +415,7 @@ namespace AllaVo
 
 
                 SqlCeDataReader RdSql = cmd.ExecuteReader();
-                bool existeempresa = false;
+                bool naoexisteempresa = false;
                 if (RdSql.Read())
                 {
                     MainMod.LoadConfigura();
@@ -428,7 +428,7 @@ namespace AllaVo
                 }
                 else
                 {
-                    existeempresa = true;
+                    naoexisteempresa = true;
                 }
                 RdSql.Close();
                 RdSql.Dispose();
@@ -438,7 +438,7 @@ namespace AllaVo
 
                 Cursor.Current = Cursors.Default;
 
-                if (existeempresa)
+                if (naoexisteempresa)
                 {
                     formMenu_Load(new object(), new System.EventArgs());
                 }

@@ -93,8 +93,8 @@ namespace AllaVo
             while (natreader.Read())
             {
                 // The letter is trimmed, so a name that starts with a space gives an empty item.
-                string natbyte = natreader["Letra"].ToString().Trim();
-                this.listViewLetras.Items.Add(new ListViewItem(natbyte));
+                string letra = natreader["Letra"].ToString().Trim();
+                this.listViewLetras.Items.Add(new ListViewItem(letra));
                 this.listViewLetras.Update();
 
             }

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace AllaVo.Tests
 {
-    /// <summary>Receive (job 6) and send (job 8) by ECN, with the ECN stand-in as the program's proxy.</summary>
+    /// <summary>Receive and send by ECN, with the ECN stand-in as the program's proxy.</summary>
     public class EcnTestes
     {
         // A ready file of ECN seller 0001 and supplier 0002: lines A (Config), B (Obras), C (ObrasEmpregados).
@@ -51,7 +51,7 @@ namespace AllaVo.Tests
         {
             T f = new T();
             f.Show();
-            Ambiente.Invoca(f, f is formImportaDados ? "formImportaDados_Activated" : "formExportaEncomendas_Activated");
+            Ambiente.Invoca(f, f is formImportaDados ? "formImportaDados_Activated" : "formExportaDados_Activated");
             return f;
         }
 
