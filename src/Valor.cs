@@ -89,13 +89,13 @@ namespace AllaVo
         {
             // Enter is swallowed so the multiline box never gets a line break; Backspace passes
             // straight through.
-            if (Convert.ToInt32(e.KeyChar) == 13)
+            if (Convert.ToInt32(e.KeyChar) == (int)Keys.Enter)
             {
                 e.Handled = true;
                 return;
             }
             //Pequeno truque se for Backspace
-            if (Convert.ToInt32(e.KeyChar) == 8)
+            if (Convert.ToInt32(e.KeyChar) == (int)Keys.Back)
             {
                 return;
             }

@@ -22,7 +22,7 @@ namespace AllaVo
             dt = new DataTable();
             dt.Columns.Add(new DataColumn("value", typeof(object)));
             dt.Columns.Add(new DataColumn("text", typeof(string)));
-            DataColumn[] c = { (DataColumn)dt.Columns[0] };
+            DataColumn[] c = { dt.Columns[0] };
             dt.PrimaryKey = c;
 
         }
