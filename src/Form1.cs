@@ -1,5 +1,5 @@
 /*
- * Shows the app's only window, a 240 by 268 form whose menu holds a single "close" item that
+ * Shows a 240 by 268 form whose menu holds a single "close" item that
  * closes it. The designer setup builds that menu and wires the load and mouse handlers, and
  * Dispose releases the designer's component container.
  */

@@ -643,7 +643,7 @@ namespace AllaVo
 
 		#endregion
 
-		#region Divessos
+		#region Diversos
 
 		// Mudança de Página
 		private void tabControl1_SelectedIndexChanged(object sender, System.EventArgs e)

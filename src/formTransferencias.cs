@@ -429,7 +429,7 @@ namespace AllaVo
         }
 
 
-        #region Finds Sticks
+        #region Carrega Letras
 
         private void CarregaLetras()
         {
