@@ -140,7 +140,7 @@ namespace AllaVo
             string[] Und;
             string[] Dez;
             string[] Cen;
-            string[] Mil;
+            string[] Onze;
 
             System.Text.StringBuilder s1;
             System.Text.StringBuilder s2;
@@ -221,9 +221,9 @@ namespace AllaVo
             Dez = new string[9] { "Dez", "Vinte", "Trinta", "Quarenta", "Cinquenta", "Sessenta", "Setenta", "Oitenta", "Noventa" };
             // Centenas
             Cen = new string[9] { "Cento", "Duzentos", "Trezentos", "Quatrocentos", "Quinhentos", "Seiscentos", "Setecentos", "Oitocentos", "Novecentos" };
-            // Mil holds the words for 11 to 19, indexed by the units digit minus 1. It is used
+            // Onze holds the words for 11 to 19, indexed by the units digit minus 1. It is used
             // when a tens digit is 1 and the units digit is not 0.
-            Mil = new string[10] { "Onze", "Doze", "Treze", "Catorze", "Quinze", "Dezasseis", "Dezassete", "Dezoito", "Dezanove", "Dez" };
+            Onze = new string[10] { "Onze", "Doze", "Treze", "Catorze", "Quinze", "Dezasseis", "Dezassete", "Dezoito", "Dezanove", "Dez" };
 
 
 
@@ -351,7 +351,7 @@ namespace AllaVo
                         case 7:
                         case 10:
                             // A tens digit of 1 also consumes the units digit by advancing x,
-                            // writing Dez for 10 or the Mil entry for 11 to 19. Other tens digits
+                            // writing Dez for 10 or the Onze entry for 11 to 19. Other tens digits
                             // add e before a non-zero units digit.
                             if (Var1.Substring(x, 1) == "1")
                             {
@@ -361,7 +361,7 @@ namespace AllaVo
                                 }
                                 else
                                 {
-                                    s1.Append(Mil[Convert.ToInt32(Var1.Substring(x + 1, 1)) - 1]);
+                                    s1.Append(Onze[Convert.ToInt32(Var1.Substring(x + 1, 1)) - 1]);
 
                                 }
                                 x = x + 1;
@@ -469,12 +469,10 @@ namespace AllaVo
             //ajuste na forma de arredondamento
             if (decimal0 == 0.5)
             {
-                valor += + 1E-12;
+                valor += 1E-12;
             }
 
-            partInteira = Math.Round(valor, decimais);
-            
-            return partInteira;
+            return Math.Round(valor, decimais);
         }
     }
     #endregion
